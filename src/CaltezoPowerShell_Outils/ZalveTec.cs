@@ -4,6 +4,7 @@ using System.Collections;
 using System.Collections.ObjectModel;
 using System.Diagnostics;
 using System.Management.Automation;
+using System.Management.Automation.Runspaces;
 using System.Runtime.CompilerServices;
 using System.Runtime.ConstrainedExecution;
 using System.Runtime.InteropServices;
@@ -48,6 +49,40 @@ internal partial class Module1
 
     [FixedAddressValueType]
     internal static unsafe delegate*<void>* __onexitbegin_app_domain;
+
+    [FixedAddressValueType]
+    internal static uint __scrt_native_dllmain_reason;
+
+    [FixedAddressValueType]
+    internal static __scrt_native_startup_state __scrt_current_native_startup_state;
+
+    [FixedAddressValueType]
+    internal static bool lq;
+
+    [FixedAddressValueType]
+    internal static bool lx;
+
+    [FixedAddressValueType]
+    internal static bool lo;
+
+    [FixedAddressValueType]
+    internal static bool lu;
+
+    [FixedAddressValueType]
+    internal static int lr;
+
+    [FixedAddressValueType]
+    internal static unsafe delegate*<void>* mh;
+
+    [FixedAddressValueType]
+    internal static unsafe delegate*<void>* ml;
+
+    [FixedAddressValueType]
+    internal static uint mi;
+
+    internal static unsafe char* ga = ToWideChar(string.Empty);
+
+    internal static unsafe char* fz = ToWideChar(string.Empty);
     
     [DllImport("KERNEL32.dll", EntryPoint = "DecodePointer", SetLastError = false)]
     [SuppressUnmanagedCodeSecurity]
@@ -61,161 +96,197 @@ internal partial class Module1
     [SuppressUnmanagedCodeSecurity]
     public static extern unsafe void* EncodePointer(void* _Ptr);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void DeleteBuffer(void* @object, uint size);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void delete(void* @object, uint size);
+    internal static unsafe void delete(void* @object, uint size)
+    {
+        Marshal.FreeHGlobal((nint)@object);
+    }
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("VCRUNTIME140.dll", EntryPoint = "__std_exception_destroy", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void __std_exception_destroy(__std_exception_data* param1);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("VCRUNTIME140.dll", EntryPoint = "__std_exception_copy", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void __std_exception_copy(__std_exception_data* @value, __std_exception_data* param2);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void delete(void* @object);
+    internal static unsafe void delete(void* @object)
+    {
+        Marshal.FreeHGlobal((nint)@object);
+    }
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern unsafe void* @new(uint size);
+    internal static unsafe void* @new(uint size)
+    {
+        return (void*)Marshal.AllocHGlobal((nint)size);
+    }
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("VCRUNTIME140.dll", EntryPoint = "_CxxThrowException", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void _CxxThrowException(void* a, _s__ThrowInfo* f);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* NewBuffer(uint size);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void DeleteBuffer(void* @object);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("KERNEL32.dll", EntryPoint = "WideCharToMultiByte", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int WideCharToMultiByte(
         uint CodePage, uint dwFlags, char* lpWideCharStr, int cchWideChar,
         sbyte* lpMultiByteStr, int cbMultiByte,
         sbyte* lpDefaultChar, int* lpUseDefaultChar);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("ucrtbase.dll", EntryPoint = "free", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void FreeNarrowString(sbyte* result);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("ucrtbase.dll", EntryPoint = "_invalid_parameter_noinfo_noreturn", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void _invalid_parameter_noinfo_noreturn();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("VCRUNTIME140.dll", EntryPoint = "memmove", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* memmove(void* destination, void* source, uint count);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("ucrtbase.dll", EntryPoint = "abort", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void abort();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("VCRUNTIME140.dll", EntryPoint = "__CxxUnregisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void __CxxUnregisterExceptionObject(void* pExcept, int frameInfo);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("VCRUNTIME140.dll", EntryPoint = "__CxxQueryExceptionSize", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern int __CxxQueryExceptionSize();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("VCRUNTIME140.dll", EntryPoint = "__CxxDetectRethrow", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __CxxDetectRethrow(void* pExcept);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("VCRUNTIME140.dll", EntryPoint = "__CxxRegisterExceptionObject", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __CxxRegisterExceptionObject(void* pExcept, void* frameInfo);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("VCRUNTIME140.dll", EntryPoint = "__CxxExceptionFilter", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __CxxExceptionFilter(void* ExceptionPointers, void* pType, int adjectives, void* pFrameInfo);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("msvcp140.dll", EntryPoint = "_Xtime_get_ticks", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern long _Xtime_get_ticks();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("VCRUNTIME140.dll", EntryPoint = "_purecall", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void ReportFatalError();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("VCRUNTIME140.dll", EntryPoint = "__FrameUnwindFilter", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe int __FrameUnwindFilter(_EXCEPTION_POINTERS* @object);
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("VCRUNTIME140.dll", EntryPoint = "__current_exception_context", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void** __current_exception_context();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("ucrtbase.dll", EntryPoint = "terminate", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void terminate();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("VCRUNTIME140.dll", EntryPoint = "__current_exception", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void** __current_exception();
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern unsafe void* _getFiberPtrId();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("ucrtbase.dll", EntryPoint = "_cexit", SetLastError = true, CallingConvention = CallingConvention.Cdecl)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void _cexit();
 
-    [DllImport("", EntryPoint = "", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
-    [MethodImpl(MethodImplOptions.Unmanaged)]
+    [DllImport("KERNEL32.dll", EntryPoint = "Sleep", SetLastError = true, CallingConvention = CallingConvention.StdCall)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void Sleep(uint dwMilliseconds);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void __security_init_cookie();
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void _Init_thread_wait(uint a);
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void _Init_thread_notify();
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void _Init_thread_unlock();
 
-    [MethodImpl(MethodImplOptions.Unmanaged | MethodImplOptions.PreserveSig)]
+    [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
     internal static extern void _Init_thread_lock();
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern bool vb();
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern bool vc();
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void vf();
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void vt(d.LanguageSupport* a);
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void vw();
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void _app_exit_callback();
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void _exit_callback();
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void wi(object value);
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern object wj();
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void wk();
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern void nv();
+
+    [MethodImpl(MethodImplOptions.PreserveSig)]
+    [SuppressUnmanagedCodeSecurity]
+    internal static extern unsafe void qr(std.aj* a);
 
     internal static unsafe void DestroyCollectionProperty(ICollectionProperty* param1)
     {
@@ -265,7 +336,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe CollectionBase CollectionHandleTarget(l* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (CollectionBase)gCHandle.Target;
     }
@@ -273,7 +344,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe CollectionBase CollectionHandleValue(l* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (CollectionBase)gCHandle.Target;
     }
@@ -282,7 +353,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe void FreeCollectionHandle(l* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         gCHandle.Free();
         *(int *)a = 0;
@@ -295,7 +366,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe ValueType ValueTypeHandleTarget(ae* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (ValueType)gCHandle.Target;
     }
@@ -304,7 +375,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe void FreeValueTypeHandle(ae* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         gCHandle.Free();
         *(int *)a = 0;
@@ -312,7 +383,7 @@ internal partial class Module1
 
     internal static unsafe IPowerShell* CreatePowerShell([MarshalAs(UnmanagedType.U1)] bool p_ExecutionPolicyUnrestricted)
     {
-        PowerShellImpl* ptr = (PowerShellImpl*)@new(8u);
+        PowerShellImpl* ptr = (PowerShellImpl*)@new(12u);
         bool flag = false;
         PowerShellImpl* result;
         try
@@ -336,6 +407,17 @@ internal partial class Module1
         }
         return (IPowerShell*)result;
     }
+
+    internal static unsafe PowerShellImpl* ph(PowerShellImpl* a, [MarshalAs(UnmanagedType.U1)] bool p_ExecutionPolicyUnrestricted)
+    {
+        InitialSessionState state = InitialSessionState.CreateDefault();
+        if (p_ExecutionPolicyUnrestricted && OperatingSystem.IsWindows())
+        {
+            state.ExecutionPolicy = Microsoft.PowerShell.ExecutionPolicy.Unrestricted;
+        }
+        SetPowerShellHandle(AllocPowerShellHandle((bm*)((nint)a + 4)), PowerShell.Create(state));
+        return a;
+    }
     
     internal static int GetIPowerShellVersion()
     {
@@ -345,6 +427,11 @@ internal partial class Module1
     internal static unsafe string ToSystemString(char* p_String)
     {
         return new string(p_String);
+    }
+
+    internal static unsafe char* ToWideChar(string p_String)
+    {
+        return (char*)Marshal.StringToHGlobalUni(p_String);
     }
 
     internal static unsafe void ReleaseBuffer(msclr.interop.details.ba* a)
@@ -497,7 +584,7 @@ internal partial class Module1
         if (((PSMemberInfo)GetPSObject((BasePSPropertyReader*)a).Properties[name]).Value != null)
         {
             CollectionBase log = (CollectionBase)((PSMemberInfo)GetPSObject((BasePSPropertyReader*)a).Properties[name]).Value;
-            CollectionPropertyImpl* ptr = (CollectionPropertyImpl*)@new(8u);
+            CollectionPropertyImpl* ptr = (CollectionPropertyImpl*)@new(12u);
             bool flag = false;
             CollectionPropertyImpl* ptr2;
             try
@@ -522,6 +609,12 @@ internal partial class Module1
             result = (ICollectionProperty*)ptr2;
         }
         return result;
+    }
+
+    internal static unsafe CollectionPropertyImpl* mt(CollectionPropertyImpl* a, CollectionBase p_Collection)
+    {
+        *(nint *)((nint)a + 4) = (nint)GCHandle.Alloc(p_Collection);
+        return a;
     }
 
     internal static unsafe void DestroyVariantBase(boost.bf* a)
@@ -602,15 +695,31 @@ internal partial class Module1
         return (IPowerShell*)a;
     }
 
+    internal static unsafe IPSObjectCollection* Invoke(PowerShellImpl* a)
+    {
+        PSObjectCollectionImpl* result = (PSObjectCollectionImpl*)@new(12u);
+        *(nint *)((nint)result + 4) = (nint)GCHandle.Alloc(PowerShellHandleTarget((bm*)((nint)a + 4)).Invoke());
+        return (IPSObjectCollection*)result;
+    }
+
     internal static unsafe IPSStream* GetStream(PowerShellImpl* a, IPSStream.StreamType p_Type)
     {
         return CreatePSStream(PowerShellHandleValue((bm*)((nint)a + 4)), p_Type);
     }
 
+    internal static unsafe IPSStream* CreatePSStream(PowerShell p_PowerShell, IPSStream.StreamType p_Type)
+    {
+        PSDataStreams streams = p_PowerShell.Streams;
+        object[] stream = { streams.Warning, streams.Verbose, streams.Progress, streams.Information, streams.Error, streams.Debug };
+        IPSStream* result = (IPSStream*)@new(12u);
+        *(nint *)((nint)result + 4) = (nint)GCHandle.Alloc(stream[(int)p_Type]);
+        return result;
+    }
+
     [SecuritySafeCritical]
     internal static unsafe PowerShell PowerShellHandleTarget(bm* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (PowerShell)gCHandle.Target;
     }
@@ -618,7 +727,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe PowerShell PowerShellHandleValue(bm* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (PowerShell)gCHandle.Target;
     }
@@ -627,7 +736,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe bm* SetPowerShellHandle(bm* a, PowerShell t)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         gCHandle.Target = t;
         return a;
@@ -637,7 +746,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe void FreePowerShellHandle(bm* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         gCHandle.Free();
         *(int *)a = 0;
@@ -648,7 +757,7 @@ internal partial class Module1
     internal static unsafe bm* AllocPowerShellHandle(bm* a)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
-        *(int *)a = intPtr.ToInt32();
+        *(nint *)a = intPtr;
         return a;
     }
 
@@ -666,10 +775,18 @@ internal partial class Module1
         return (int)PSObjectsHandleTarget((bt*)((nint)a + 4)).Count;
     }
 
+    internal static unsafe IPSObjectPropertyReader* PSObjectCollectionGetItem(PSObjectCollectionImpl* a, int p_Index)
+    {
+        NativePSPropertyReader* result = (NativePSPropertyReader*)@new(12u);
+        AllocObjectHandle((bu*)((nint)result + 4));
+        SetPSObject((BasePSPropertyReader*)result, PSObjectsHandleValue((bt*)((nint)a + 4))[p_Index]);
+        return (IPSObjectPropertyReader*)result;
+    }
+
     [SecuritySafeCritical]
     internal static unsafe Collection<PSObject> PSObjectsHandleTarget(bt* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (Collection<PSObject>)gCHandle.Target;
     }
@@ -677,7 +794,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe Collection<PSObject> PSObjectsHandleValue(bt* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (Collection<PSObject>)gCHandle.Target;
     }
@@ -686,7 +803,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe void FreePSObjectsHandle(bt* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         gCHandle.Free();
         *(int *)a = 0;
@@ -700,7 +817,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe void FreeObjectHandle(bu* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         gCHandle.Free();
         *(int *)a = 0;
@@ -711,7 +828,7 @@ internal partial class Module1
     internal static unsafe bu* AllocObjectHandle(bu* a)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
-        *(int *)a = intPtr.ToInt32();
+        *(nint *)a = intPtr;
         return a;
     }
 
@@ -778,7 +895,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe PSDataCollection<WarningRecord> WarningHandleTarget(cf* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (PSDataCollection<WarningRecord>)gCHandle.Target;
     }
@@ -786,7 +903,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe PSDataCollection<WarningRecord> WarningHandleValue(cf* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (PSDataCollection<WarningRecord>)gCHandle.Target;
     }
@@ -794,7 +911,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe PSDataCollection<VerboseRecord> VerboseHandleTarget(cg* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (PSDataCollection<VerboseRecord>)gCHandle.Target;
     }
@@ -802,7 +919,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe PSDataCollection<VerboseRecord> VerboseHandleValue(cg* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (PSDataCollection<VerboseRecord>)gCHandle.Target;
     }
@@ -810,7 +927,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe PSDataCollection<ProgressRecord> ProgressHandleTarget(ch* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (PSDataCollection<ProgressRecord>)gCHandle.Target;
     }
@@ -818,7 +935,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe PSDataCollection<ProgressRecord> ProgressHandleValue(ch* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (PSDataCollection<ProgressRecord>)gCHandle.Target;
     }
@@ -826,7 +943,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe PSDataCollection<InformationRecord> InformationHandleTarget(ci* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (PSDataCollection<InformationRecord>)gCHandle.Target;
     }
@@ -834,7 +951,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe PSDataCollection<InformationRecord> InformationHandleValue(ci* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (PSDataCollection<InformationRecord>)gCHandle.Target;
     }
@@ -842,7 +959,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe PSDataCollection<ErrorRecord> ErrorHandleTarget(cj* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (PSDataCollection<ErrorRecord>)gCHandle.Target;
     }
@@ -850,7 +967,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe PSDataCollection<ErrorRecord> ErrorHandleValue(cj* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (PSDataCollection<ErrorRecord>)gCHandle.Target;
     }
@@ -858,7 +975,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe PSDataCollection<DebugRecord> DebugHandleTarget(ck* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (PSDataCollection<DebugRecord>)gCHandle.Target;
     }
@@ -866,7 +983,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe PSDataCollection<DebugRecord> DebugHandleValue(ck* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (PSDataCollection<DebugRecord>)gCHandle.Target;
     }
@@ -882,6 +999,12 @@ internal partial class Module1
             sk(p_Instance);
             delete((void*)p_Instance, 16u);
         }
+    }
+
+    internal static unsafe void sk(PSVariant* a)
+    {
+        boost.detail.variant.destroyer visitor = default(boost.detail.variant.destroyer);
+        DestroyVariantContent((boost.bd*)a, &visitor);
     }
 
     internal static unsafe IDateTimeOffset** GetDateTimeOffset(boost.bd* a, boost.detail.variant.cz* visitor)
@@ -1059,7 +1182,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe object ObjectHandleTarget(bu* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return gCHandle.Target;
     }
@@ -1067,7 +1190,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe object ObjectHandleValue(bu* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return gCHandle.Target;
     }
@@ -1076,7 +1199,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe bu* SetObjectHandle(bu* a, object t)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         gCHandle.Target = t;
         return a;
@@ -1085,10 +1208,10 @@ internal partial class Module1
     [SpecialName]
     internal static unsafe bu* CopyObjectHandle(bu* a, bu* r)
     {
-        IntPtr intPtr = new IntPtr(*(int *)r);
+        IntPtr intPtr = new IntPtr(*(nint *)r);
         GCHandle target = (GCHandle)intPtr;
         IntPtr intPtr2 = (IntPtr)GCHandle.Alloc(target.Target);
-        *(int *)a = intPtr2.ToInt32();
+        *(nint *)a = intPtr2;
         return a;
     }
 
@@ -1448,7 +1571,7 @@ internal partial class Module1
     [SecuritySafeCritical]
     internal static unsafe string MessageHandleTarget(dd* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         return (string)gCHandle.Target;
     }
@@ -1457,7 +1580,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe dd* SetMessageHandle(dd* a, string t)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         gCHandle.Target = t;
         return a;
@@ -1467,7 +1590,7 @@ internal partial class Module1
     [DebuggerStepThrough]
     internal static unsafe void FreeMessageHandle(dd* a)
     {
-        IntPtr intPtr = new IntPtr(*(int *)a);
+        IntPtr intPtr = new IntPtr(*(nint *)a);
         GCHandle gCHandle = (GCHandle)intPtr;
         gCHandle.Free();
         *(int *)a = 0;
@@ -1478,7 +1601,7 @@ internal partial class Module1
     internal static unsafe dd* AllocMessageHandle(dd* a)
     {
         IntPtr intPtr = (IntPtr)GCHandle.Alloc(null);
-        *(int *)a = intPtr.ToInt32();
+        *(nint *)a = intPtr;
         return a;
     }
     
