@@ -486,13 +486,13 @@ internal partial class Module1
         {
             nv();
         }
-        uint num = (uint)@new(value);
+        nuint num = (nuint)@new(value);
         bool flag = num != 0u;
         void* result;
         if (flag)
         {
-            void* ptr = (void*)(num + 35u & 4294967264u);
-            *(int*)((byte*)ptr - 4) = (int)num;
+            void* ptr = (void*)(num + 35u & ~(nuint)31u);
+            *(nuint*)((byte*)ptr - 8) = num;
             result = ptr;
         }
         else
@@ -1347,14 +1347,14 @@ internal partial class Module1
     [ReliabilityContract(Consistency.WillNotCorruptState, Cer.Success)]
     internal static unsafe int TerminateFilter(_EXCEPTION_POINTERS* pExPtrs)
     {
-        EHExceptionRecord* ptr = (EHExceptionRecord*)(*(int *)pExPtrs);
+        EHExceptionRecord* ptr = (EHExceptionRecord*)(*(nint *)pExPtrs);
         if (*(int *)ptr != -529697949)
         {
             return 0;
         }
         *__current_exception() = ptr;
-        int num = *(int *)((nint)pExPtrs + 4);
-        *(int *)__current_exception_context() = num;
+        nint num = *(nint *)((nint)pExPtrs + 8);
+        *(nint *)__current_exception_context() = num;
         terminate();
         return 0;
     }
@@ -1765,7 +1765,7 @@ internal partial class Module1
                         }
                         catch (OutOfMemoryException)
                         {
-                            IntPtr cb2 = new IntPtr((int)(*__pexit_list_size * 4 + 8));
+                            IntPtr cb2 = new IntPtr((int)(*__pexit_list_size * 4 + 16));
                             IntPtr hglobal2 = new IntPtr((void*)ptr);
                             IntPtr intPtr4 = Marshal.ReAllocHGlobal(hglobal2, cb2);
                             ptr2 = (delegate*<void>*)((nint)intPtr4.ToPointer() - (nint)ptr + (nint)ptr2);
@@ -1774,7 +1774,7 @@ internal partial class Module1
                         }
                     }
                     *ptr2 = func;
-                    ptr2 = (delegate*<void>*)((nint)ptr2 + 4);
+                    ptr2 = (delegate*<void>*)((nint)ptr2 + 8);
                     registered = func;
                     *__ponexitbegin_e = (delegate*<void>*)EncodePointer((void*)ptr);
                     *__ponexitend_e = (delegate*<void>*)EncodePointer((void*)ptr2);

@@ -202,4 +202,21 @@ public unsafe class Module1Tests
         }
         Module1.ReleaseVariant(variant);
     }
+
+    [Fact]
+    public void RuntimeSupport_ReadsAndStoresWholePointers()
+    {
+        // 2048 chars take the aligned path; the block's own address is kept just before the aligned one.
+        char* chars = Module1.AllocateChars(null, 2048u);
+        nuint block = *(nuint*)((byte*)chars - 8);
+        Assert.Equal(0u, (nuint)chars % 32u);
+        Assert.InRange((nuint)chars - block, 8u, 39u);
+        Module1.delete((void*)block);
+
+        // a record that is not a C++ exception is not the filter's: it answers 0
+        int code = unchecked((int)0xC0000005);
+        nint* pointers = stackalloc nint[2];
+        pointers[0] = (nint)(&code);
+        Assert.Equal(0, Module1.TerminateFilter((_EXCEPTION_POINTERS*)pointers));
+    }
 }
