@@ -79,23 +79,23 @@ internal static unsafe class Program
     {
         int count = p_Type switch
         {
-            IPSStream.StreamType.Warning => Module1.WarningCount((bz*)p_Stream),
-            IPSStream.StreamType.Verbose => Module1.VerboseCount((ca*)p_Stream),
-            IPSStream.StreamType.Progress => Module1.ProgressCount((cb*)p_Stream),
-            IPSStream.StreamType.Information => Module1.InformationCount((cc*)p_Stream),
-            IPSStream.StreamType.Error => Module1.ErrorCount((cd*)p_Stream),
-            _ => Module1.DebugCount((ce*)p_Stream)
+            IPSStream.StreamType.Warning => Module1.WarningCount((WarningStreamImpl*)p_Stream),
+            IPSStream.StreamType.Verbose => Module1.VerboseCount((VerboseStreamImpl*)p_Stream),
+            IPSStream.StreamType.Progress => Module1.ProgressCount((ProgressStreamImpl*)p_Stream),
+            IPSStream.StreamType.Information => Module1.InformationCount((InformationStreamImpl*)p_Stream),
+            IPSStream.StreamType.Error => Module1.ErrorCount((ErrorStreamImpl*)p_Stream),
+            _ => Module1.DebugCount((DebugStreamImpl*)p_Stream)
         };
         for (int i = 0; i < count; i++)
         {
             char* record = p_Type switch
             {
-                IPSStream.StreamType.Warning => Module1.WarningAt((bz*)p_Stream, i),
-                IPSStream.StreamType.Verbose => Module1.VerboseAt((ca*)p_Stream, i),
-                IPSStream.StreamType.Progress => Module1.ProgressAt((cb*)p_Stream, i),
-                IPSStream.StreamType.Information => Module1.InformationAt((cc*)p_Stream, i),
-                IPSStream.StreamType.Error => Module1.ErrorAt((cd*)p_Stream, i),
-                _ => Module1.DebugAt((ce*)p_Stream, i)
+                IPSStream.StreamType.Warning => Module1.WarningAt((WarningStreamImpl*)p_Stream, i),
+                IPSStream.StreamType.Verbose => Module1.VerboseAt((VerboseStreamImpl*)p_Stream, i),
+                IPSStream.StreamType.Progress => Module1.ProgressAt((ProgressStreamImpl*)p_Stream, i),
+                IPSStream.StreamType.Information => Module1.InformationAt((InformationStreamImpl*)p_Stream, i),
+                IPSStream.StreamType.Error => Module1.ErrorAt((ErrorStreamImpl*)p_Stream, i),
+                _ => Module1.DebugAt((DebugStreamImpl*)p_Stream, i)
             };
             Console.WriteLine(p_Type + ": " + new string(record));
         }

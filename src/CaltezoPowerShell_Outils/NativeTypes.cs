@@ -82,32 +82,32 @@ internal struct ReflectionPSPropertyReader
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct bz
+internal struct WarningStreamImpl
 {
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct ca
+internal struct VerboseStreamImpl
 {
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct cb
+internal struct ProgressStreamImpl
 {
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct cc
+internal struct InformationStreamImpl
 {
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct cd
+internal struct ErrorStreamImpl
 {
 }
 
 [StructLayout(LayoutKind.Sequential, Size = 12)]
-internal struct ce
+internal struct DebugStreamImpl
 {
 }
 

@@ -832,62 +832,62 @@ internal partial class Module1
         return a;
     }
 
-    internal static unsafe int WarningCount(bz* a)
+    internal static unsafe int WarningCount(WarningStreamImpl* a)
     {
         return (int)WarningHandleTarget((cf*)((nint)a + 4)).Count;
     }
 
-    internal static unsafe char* WarningAt(bz* a, int p_Index)
+    internal static unsafe char* WarningAt(WarningStreamImpl* a, int p_Index)
     {
         return ToWideChar(WarningHandleValue((cf*)((nint)a + 4))[p_Index].ToString());
     }
 
-    internal static unsafe int VerboseCount(ca* a)
+    internal static unsafe int VerboseCount(VerboseStreamImpl* a)
     {
         return (int)VerboseHandleTarget((cg*)((nint)a + 4)).Count;
     }
 
-    internal static unsafe char* VerboseAt(ca* a, int p_Index)
+    internal static unsafe char* VerboseAt(VerboseStreamImpl* a, int p_Index)
     {
         return ToWideChar(VerboseHandleValue((cg*)((nint)a + 4))[p_Index].ToString());
     }
 
-    internal static unsafe int ProgressCount(cb* a)
+    internal static unsafe int ProgressCount(ProgressStreamImpl* a)
     {
         return (int)ProgressHandleTarget((ch*)((nint)a + 4)).Count;
     }
 
-    internal static unsafe char* ProgressAt(cb* a, int p_Index)
+    internal static unsafe char* ProgressAt(ProgressStreamImpl* a, int p_Index)
     {
         return ToWideChar(ProgressHandleValue((ch*)((nint)a + 4))[p_Index].ToString());
     }
 
-    internal static unsafe int InformationCount(cc* a)
+    internal static unsafe int InformationCount(InformationStreamImpl* a)
     {
         return (int)InformationHandleTarget((ci*)((nint)a + 4)).Count;
     }
 
-    internal static unsafe char* InformationAt(cc* a, int p_Index)
+    internal static unsafe char* InformationAt(InformationStreamImpl* a, int p_Index)
     {
         return ToWideChar(InformationHandleValue((ci*)((nint)a + 4))[p_Index].ToString());
     }
 
-    internal static unsafe int ErrorCount(cd* a)
+    internal static unsafe int ErrorCount(ErrorStreamImpl* a)
     {
         return (int)ErrorHandleTarget((cj*)((nint)a + 4)).Count;
     }
 
-    internal static unsafe char* ErrorAt(cd* a, int p_Index)
+    internal static unsafe char* ErrorAt(ErrorStreamImpl* a, int p_Index)
     {
         return ToWideChar(ErrorHandleValue((cj*)((nint)a + 4))[p_Index].ToString());
     }
 
-    internal static unsafe int DebugCount(ce* a)
+    internal static unsafe int DebugCount(DebugStreamImpl* a)
     {
         return (int)DebugHandleTarget((ck*)((nint)a + 4)).Count;
     }
 
-    internal static unsafe char* DebugAt(ce* a, int p_Index)
+    internal static unsafe char* DebugAt(DebugStreamImpl* a, int p_Index)
     {
         return ToWideChar(DebugHandleValue((ck*)((nint)a + 4))[p_Index].ToString());
     }

@@ -171,14 +171,14 @@ public unsafe class Module1Tests
         IPSStream* error = Module1.GetStream(ps, IPSStream.StreamType.Error);
         IPSStream* debug = Module1.GetStream(ps, IPSStream.StreamType.Debug);
 
-        Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, new[] { Module1.WarningCount((bz*)warning), Module1.VerboseCount((ca*)verbose),
-            Module1.ProgressCount((cb*)progress), Module1.InformationCount((cc*)information), Module1.ErrorCount((cd*)error), Module1.DebugCount((ce*)debug) });
-        Assert.Equal("w", Text(Module1.WarningAt((bz*)warning, 0)));
-        Assert.Equal("v", Text(Module1.VerboseAt((ca*)verbose, 0)));
-        Assert.Contains("act = p", Text(Module1.ProgressAt((cb*)progress, 0)));
-        Assert.Equal("i", Text(Module1.InformationAt((cc*)information, 0)));
-        Assert.Equal("e", Text(Module1.ErrorAt((cd*)error, 0)));
-        Assert.Equal("d", Text(Module1.DebugAt((ce*)debug, 0)));
+        Assert.Equal(new[] { 1, 1, 1, 1, 1, 1 }, new[] { Module1.WarningCount((WarningStreamImpl*)warning), Module1.VerboseCount((VerboseStreamImpl*)verbose),
+            Module1.ProgressCount((ProgressStreamImpl*)progress), Module1.InformationCount((InformationStreamImpl*)information), Module1.ErrorCount((ErrorStreamImpl*)error), Module1.DebugCount((DebugStreamImpl*)debug) });
+        Assert.Equal("w", Text(Module1.WarningAt((WarningStreamImpl*)warning, 0)));
+        Assert.Equal("v", Text(Module1.VerboseAt((VerboseStreamImpl*)verbose, 0)));
+        Assert.Contains("act = p", Text(Module1.ProgressAt((ProgressStreamImpl*)progress, 0)));
+        Assert.Equal("i", Text(Module1.InformationAt((InformationStreamImpl*)information, 0)));
+        Assert.Equal("e", Text(Module1.ErrorAt((ErrorStreamImpl*)error, 0)));
+        Assert.Equal("d", Text(Module1.DebugAt((DebugStreamImpl*)debug, 0)));
         foreach (nint stream in new[] { (nint)warning, (nint)verbose, (nint)progress, (nint)information, (nint)error, (nint)debug })
         {
             Module1.ReleasePSStream((IPSStream*)stream);
