@@ -80,9 +80,9 @@ internal partial class Module1
     [FixedAddressValueType]
     internal static uint mi;
 
-    internal static unsafe char* ga = ToWideChar(string.Empty);
+    internal static unsafe char* emptyStringProperty = ToWideChar(string.Empty);
 
-    internal static unsafe char* fz = ToWideChar(string.Empty);
+    internal static unsafe char* emptyByteArrayProperty = ToWideChar(string.Empty);
     
     [DllImport("KERNEL32.dll", EntryPoint = "DecodePointer", SetLastError = false)]
     [SuppressUnmanagedCodeSecurity]
@@ -390,7 +390,7 @@ internal partial class Module1
         {
             if (ptr != null)
             {
-                result = ph(ptr, p_ExecutionPolicyUnrestricted);
+                result = ConstructPowerShell(ptr, p_ExecutionPolicyUnrestricted);
             }
             else
             {
@@ -408,7 +408,7 @@ internal partial class Module1
         return (IPowerShell*)result;
     }
 
-    internal static unsafe PowerShellImpl* ph(PowerShellImpl* a, [MarshalAs(UnmanagedType.U1)] bool p_ExecutionPolicyUnrestricted)
+    internal static unsafe PowerShellImpl* ConstructPowerShell(PowerShellImpl* a, [MarshalAs(UnmanagedType.U1)] bool p_ExecutionPolicyUnrestricted)
     {
         InitialSessionState state = InitialSessionState.CreateDefault();
         if (p_ExecutionPolicyUnrestricted && OperatingSystem.IsWindows())
@@ -521,7 +521,7 @@ internal partial class Module1
 
     internal static unsafe char* GetStringProperty(NativePSPropertyReader* a, char* p_Name)
     {
-        char* result = ga;
+        char* result = emptyStringProperty;
         string name = ToSystemString(p_Name);
         PSMemberInfo value = GetPSObject((BasePSPropertyReader*)a).Properties[name];
         if (((PSMemberInfo)GetPSObject((BasePSPropertyReader*)a).Properties[name]).Value != null)
@@ -533,7 +533,7 @@ internal partial class Module1
 
     internal static unsafe char* GetByteArrayProperty(NativePSPropertyReader* a, char* p_Name)
     {
-        char* result = fz;
+        char* result = emptyByteArrayProperty;
         string name = ToSystemString(p_Name);
         PSMemberInfo value = GetPSObject((BasePSPropertyReader*)a).Properties[name];
         if (((PSMemberInfo)GetPSObject((BasePSPropertyReader*)a).Properties[name]).Value != null)
@@ -591,7 +591,7 @@ internal partial class Module1
             {
                 if (ptr != null)
                 {
-                    ptr2 = mt(ptr, log);
+                    ptr2 = ConstructCollectionProperty(ptr, log);
                 }
                 else
                 {
@@ -611,7 +611,7 @@ internal partial class Module1
         return result;
     }
 
-    internal static unsafe CollectionPropertyImpl* mt(CollectionPropertyImpl* a, CollectionBase p_Collection)
+    internal static unsafe CollectionPropertyImpl* ConstructCollectionProperty(CollectionPropertyImpl* a, CollectionBase p_Collection)
     {
         *(nint *)((nint)a + 4) = (nint)GCHandle.Alloc(p_Collection);
         return a;
@@ -996,12 +996,12 @@ internal partial class Module1
     {
         if (p_Instance != null)
         {
-            sk(p_Instance);
+            DestructVariant(p_Instance);
             delete((void*)p_Instance, 16u);
         }
     }
 
-    internal static unsafe void sk(PSVariant* a)
+    internal static unsafe void DestructVariant(PSVariant* a)
     {
         boost.detail.variant.destroyer visitor = default(boost.detail.variant.destroyer);
         DestroyVariantContent((boost.bd*)a, &visitor);
