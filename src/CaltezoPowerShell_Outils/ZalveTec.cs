@@ -72,13 +72,13 @@ internal partial class Module1
     internal static int lr;
 
     [FixedAddressValueType]
-    internal static unsafe delegate*<void>* mh;
+    internal static unsafe delegate*<void>* __onexitbegin_m;
 
     [FixedAddressValueType]
-    internal static unsafe delegate*<void>* ml;
+    internal static unsafe delegate*<void>* __onexitend_m;
 
     [FixedAddressValueType]
-    internal static uint mi;
+    internal static uint __exit_list_size_m;
 
     internal static unsafe char* emptyStringProperty = ToWideChar(string.Empty);
 
@@ -270,19 +270,19 @@ internal partial class Module1
 
     [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern void wi(object value);
+    internal static extern void StoreLockObject(object value);
 
     [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern object wj();
+    internal static extern object GetLockObject();
 
     [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern void wk();
+    internal static extern void FreeLockObject();
 
     [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
-    internal static extern void nv();
+    internal static extern void ThrowBadArrayNewLength();
 
     [MethodImpl(MethodImplOptions.PreserveSig)]
     [SuppressUnmanagedCodeSecurity]
@@ -457,7 +457,7 @@ internal partial class Module1
         bool flag = _Count > 2147483647u;
         if (flag)
         {
-            nv();
+            ThrowBadArrayNewLength();
         }
         uint num = _Count * 2u;
         void* result;
@@ -484,7 +484,7 @@ internal partial class Module1
         uint value = _Bytes + 35u;
         if (value <= _Bytes)
         {
-            nv();
+            ThrowBadArrayNewLength();
         }
         nuint num = (nuint)@new(value);
         bool flag = num != 0u;
@@ -1622,7 +1622,7 @@ internal partial class Module1
     internal static unsafe void SetLockObject(object value)
     {
         lockHandle = null;
-        wi(value);
+        StoreLockObject(value);
     }
 
     [SecurityCritical]
@@ -1630,7 +1630,7 @@ internal partial class Module1
     [return: MarshalAs(UnmanagedType.U1)]
     internal static bool IsLockValid()
     {
-        return null != wj();
+        return null != GetLockObject();
     }
 
     [SecurityCritical]
@@ -1652,7 +1652,7 @@ internal partial class Module1
         lockRefCount--;
         if (lockRefCount == 0)
         {
-            wk();
+            FreeLockObject();
         }
     }
 
@@ -1660,14 +1660,14 @@ internal partial class Module1
     [SecurityCritical]
     internal static void EnterLock()
     {
-        Monitor.Enter(wj());
+        Monitor.Enter(GetLockObject());
     }
 
     [SecurityCritical]
     [DebuggerStepThrough]
     internal static void ExitLock()
     {
-        Monitor.Exit(wj());
+        Monitor.Exit(GetLockObject());
     }
 
     [SecurityCritical]
@@ -1717,13 +1717,13 @@ internal partial class Module1
     [SecurityCritical]
     internal static unsafe int _atexit_helper(delegate*<void> func, uint* __pexit_list_size, delegate*<void>** __ponexitend_e, delegate*<void>** __ponexitbegin_e)
     {
-        bool xn = true;
+        bool flag = true;
         delegate*<void> registered = null;
         if (func == null)
         {
             return -1;
         }
-        if (TryEnterLock() == xn)
+        if (TryEnterLock() == flag)
         {
             try
             {
@@ -1804,9 +1804,9 @@ internal partial class Module1
         if (InitializeLock() == flag)
         {
             IntPtr hglobal = Marshal.AllocHGlobal(128);
-            mh = (delegate*<void>*)EncodePointer(hglobal.ToPointer());
-            ml = mh;
-            mi = 32u;
+            __onexitbegin_m = (delegate*<void>*)EncodePointer(hglobal.ToPointer());
+            __onexitend_m = __onexitbegin_m;
+            __exit_list_size_m = 32u;
             result = 1;
         }
         return result;
